@@ -150,6 +150,23 @@ namespace renviZa
 			m_ConnectionPointContainer = (IConnectionPointContainer)pTmp; 
 		} 
 
+		void Finalize()
+		{
+			lock( this )
+			{
+				if ( null != m_ConnectionPoint )
+				{
+					foreach ( __TodayScreen_SinkHelper helper in m_aEventSinkHelpers )
+					{
+						m_ConnectionPoint.Unadvise( helper.m_dwCookie );
+					}
+					Marshal.ReleaseComObject( (Object) m_ConnectionPoint );
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
+		}
+
 		public void Dispose()
 		{ 
 			this.Finalize(); 
