@@ -15,7 +15,7 @@ namespace renviZa
 		#region member variables
 		IConnectionPointContainer m_ConnectionPointContainer;
 		ArrayList m_aEventSinkHelpers;
-		System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint; 
+		IConnectionPoint m_ConnectionPoint; 
 		#endregion //member variables		
 				
 		/// <summary>
@@ -24,15 +24,13 @@ namespace renviZa
 		/// </summary>
 		void Init() 
 		{ 
-			System.Runtime.InteropServices.ComTypes.IConnectionPoint tmp; 
 			Guid eventInterface = new Guid( 
 				0xc6df08ef,
 				0x18c2,
 				0x4366,
 				0x90, 0xe7, 0xe1, 0x1f, 0xd0, 0x3b, 0xcb, 0xad ); 
 			m_ConnectionPointContainer.FindConnectionPoint( ref eventInterface, 
-				out tmp ); 
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)tmp; 
+				out m_ConnectionPoint ); 
 			m_aEventSinkHelpers = new ArrayList(); 
 		}
 
@@ -49,7 +47,7 @@ namespace renviZa
 				helper = new __TodayScreen_SinkHelper(); 
 				// If Advise throws, the helper is never added to the list, so there is nothing to
 				// undo.
-				m_ConnectionPoint.Advise( (Object)helper, out cookie ); 
+				m_ConnectionPoint.Advise( helper, out cookie ); 
 				// The cookie is kept so that remove can Unadvise this exact sink.
 				helper.m_dwCookie = cookie; 
 				helper.m_ActionDelegate = handler;
@@ -83,7 +81,7 @@ namespace renviZa
 							// events. A value of 1 means the list is now empty.
 							if ( count <= 1 ) 
 							{ 
-								Marshal.ReleaseComObject( (Object) m_ConnectionPoint ); 
+								Marshal.ReleaseComObject( m_ConnectionPoint ); 
 								m_ConnectionPoint = null; 
 								m_aEventSinkHelpers = null; 
 							}
@@ -104,7 +102,7 @@ namespace renviZa
 					Init(); 
 				}
 				helper = new __TodayScreen_SinkHelper(); 
-				m_ConnectionPoint.Advise( (Object)helper, out cookie ); 
+				m_ConnectionPoint.Advise( helper, out cookie ); 
 				helper.m_dwCookie = cookie; 
 				helper.m_ViewChangeDelegate = handler;
 				m_aEventSinkHelpers.Add( helper ); 
@@ -131,7 +129,7 @@ namespace renviZa
 
 							if ( count <= 1 ) 
 							{ 
-								Marshal.ReleaseComObject( (Object) m_ConnectionPoint ); 
+								Marshal.ReleaseComObject( m_ConnectionPoint ); 
 								m_ConnectionPoint = null; 
 								m_aEventSinkHelpers = null; 
 							}
@@ -160,7 +158,7 @@ namespace renviZa
 					{
 						m_ConnectionPoint.Unadvise( helper.m_dwCookie );
 					}
-					Marshal.ReleaseComObject( (Object) m_ConnectionPoint );
+					Marshal.ReleaseComObject( m_ConnectionPoint );
 					m_ConnectionPoint = null;
 					m_aEventSinkHelpers = null;
 				}
