@@ -24,11 +24,7 @@ namespace renviZa
 		/// </summary>
 		void Init() 
 		{ 
-			Guid eventInterface = new Guid( 
-				0xc6df08ef,
-				0x18c2,
-				0x4366,
-				0x90, 0xe7, 0xe1, 0x1f, 0xd0, 0x3b, 0xcb, 0xad ); 
+			Guid eventInterface = typeof( __TodayScreen ).GUID; 
 			m_ConnectionPointContainer.FindConnectionPoint( ref eventInterface, 
 				out m_ConnectionPoint ); 
 			m_aEventSinkHelpers = new ArrayList(); 
