@@ -139,9 +139,9 @@ namespace renviZa
 		/// The cast throws InvalidCastException if the object does not implement
 		/// IConnectionPointContainer.
 		/// </summary>
-		public __TodayScreen_EventProvider(object pTmp) 
+		public __TodayScreen_EventProvider(object control) 
 		{ 
-			m_ConnectionPointContainer = (IConnectionPointContainer)pTmp; 
+			m_ConnectionPointContainer = (IConnectionPointContainer)control; 
 		} 
 
 		void Finalize()
